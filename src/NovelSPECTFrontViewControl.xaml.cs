@@ -101,14 +101,10 @@ namespace NovelSPECTViewControl
         {
             _mainframeDrawingWnd.MoveDrawingWnd(0, 0, e.NewSize.Width, e.NewSize.Height);
             _detector1DrawingWnd.MoveDrawingWnd(0, 0, e.NewSize.Width, e.NewSize.Height);
-            var mainFactor = (_mainframeDrawingContrller as NovelImageController).GetCurrentImage().GetFactor();
-            // On resize the detectors get the gantry factor / 1.5, not the / 1.2 that Reset uses.
-            // The position is not recomputed here, so detectors stay at their old offsets until
-            // the next SetDetectorPosition.
-            var factor = mainFactor / 1.5;
-            (_detector1DrawingContrller as NovelImageController).SetFactor(factor);
             _detector2DrawingWnd.MoveDrawingWnd(0, 0, e.NewSize.Width, e.NewSize.Height);
-            (_detector2DrawingContrller as NovelImageController).SetFactor(factor);
+            // The detectors are placed again from the stored position on the refitted gantry.
+            SetDetectorPosition(_DetectorPositionInfo.R, _DetectorPositionInfo.X1, _DetectorPositionInfo.Y1, _DetectorPositionInfo.A1,
+                _DetectorPositionInfo.X2, _DetectorPositionInfo.Y2, _DetectorPositionInfo.A2);
         }
 
         /// <summary>
@@ -188,9 +184,8 @@ namespace NovelSPECTViewControl
             (_mainframeDrawingContrller as NovelImageController).GetCurrentImage().OPtoVP(ref pt);
             detectorImageController.SetFactor(factorX);
             // The detector picture's top-left offset is set so that its centre lands on the view
-            // point. Half the detector image size, scaled by its factor, is taken away. Note that
-            // imageWidth2 / 2 is integer division, so odd sizes lose half a pixel before scaling.
-            detectorImageController.SetOffset(pt.X - imageWidth2 / 2 * factorX, pt.Y - imageHeight2 / 2 * factorX);
+            // point. Half the detector image size, scaled by its factor, is taken away.
+            detectorImageController.SetOffset(pt.X - imageWidth2 / 2.0 * factorX, pt.Y - imageHeight2 / 2.0 * factorX);
         }
 
         /// <summary>
