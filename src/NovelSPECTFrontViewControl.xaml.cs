@@ -18,13 +18,13 @@ namespace NovelSPECTViewControl
     /// </summary>
     public partial class NovelSPECTFrontViewControl : UserControl
     {
-        NovelImageInterface.INovelGeneralDrawingController _mainframeDrawingContrller = null;
+        NovelImageInterface.INovelGeneralDrawingController _mainframeDrawingController = null;
         NovelImageInterface.INovelGeneralDrawingWnd _mainframeDrawingWnd = null;
         NovelBitmapImageContainer _mainframeImageContainer = null;
-        NovelImageInterface.INovelGeneralDrawingController _detector1DrawingContrller = null;
+        NovelImageInterface.INovelGeneralDrawingController _detector1DrawingController = null;
         NovelImageInterface.INovelGeneralDrawingWnd _detector1DrawingWnd = null;
         NovelBitmapImageContainer _detector1ImageContainer = null;
-        NovelImageInterface.INovelGeneralDrawingController _detector2DrawingContrller = null;
+        NovelImageInterface.INovelGeneralDrawingController _detector2DrawingController = null;
         NovelImageInterface.INovelGeneralDrawingWnd _detector2DrawingWnd = null;
         NovelBitmapImageContainer _detector2ImageContainer = null;
 
@@ -38,23 +38,23 @@ namespace NovelSPECTViewControl
         {
             InitializeComponent();
 
-            _mainframeDrawingContrller = NovelGeneralFactory.Instance().CreateObject("NovelImageController") as NovelImageInterface.INovelGeneralDrawingController;
+            _mainframeDrawingController = NovelGeneralFactory.Instance().CreateObject("NovelImageController") as NovelImageInterface.INovelGeneralDrawingController;
             _mainframeDrawingWnd = NovelGeneralFactory.Instance().CreateObject("NovelImageWindow") as NovelImageInterface.INovelGeneralDrawingWnd;
             UserControl drawingWnd = _mainframeDrawingWnd as UserControl;
             ImageGrid.Children.Add(drawingWnd);
-            _mainframeDrawingWnd.SetDrawingController(_mainframeDrawingContrller, true);
+            _mainframeDrawingWnd.SetDrawingController(_mainframeDrawingController, true);
             _mainframeImageContainer = new NovelBitmapImageContainer();
             // The skin pictures are found relative to the current working directory, not the
             // executable's folder. Changing the working directory changes which files load.
             string mainFrameFilePsth = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTMainframe.png");
             _mainframeImageContainer.OpenBitmapFile(mainFrameFilePsth);
-            _mainframeDrawingContrller.SetDrawingObject(_mainframeImageContainer);
-            (_mainframeDrawingContrller as NovelImageController).BackgroundColor = Colors.Transparent;
-            (_mainframeDrawingContrller as NovelImageController).BrushBackground = false;
-            (_mainframeDrawingContrller as NovelImageController).DrawFrame = false;
+            _mainframeDrawingController.SetDrawingObject(_mainframeImageContainer);
+            (_mainframeDrawingController as NovelImageController).BackgroundColor = Colors.Transparent;
+            (_mainframeDrawingController as NovelImageController).BrushBackground = false;
+            (_mainframeDrawingController as NovelImageController).DrawFrame = false;
             _mainframeDrawingWnd.InvalidateDrawingWnd();
 
-            _detector1DrawingContrller = NovelGeneralFactory.Instance().CreateObject("NovelImageController") as NovelImageInterface.INovelGeneralDrawingController;
+            _detector1DrawingController = NovelGeneralFactory.Instance().CreateObject("NovelImageController") as NovelImageInterface.INovelGeneralDrawingController;
             _detector1DrawingWnd = NovelGeneralFactory.Instance().CreateObject("NovelImageWindow") as NovelImageInterface.INovelGeneralDrawingWnd;
             UserControl detectorWnd = _detector1DrawingWnd as UserControl;
             ImageGrid.Children.Add(detectorWnd);
@@ -63,32 +63,32 @@ namespace NovelSPECTViewControl
             detectorWnd.Background = new SolidColorBrush(Colors.Transparent);
             detectorWnd.BorderThickness = new Thickness(0);
             detectorWnd.BorderBrush = new SolidColorBrush(Colors.Transparent);
-            _detector1DrawingWnd.SetDrawingController(_detector1DrawingContrller, true);
+            _detector1DrawingWnd.SetDrawingController(_detector1DrawingController, true);
             _detector1ImageContainer = new NovelBitmapImageContainer();
             string mainFilePath = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTdetector1.png");
             _detector1ImageContainer.OpenBitmapFile(mainFilePath);
-            _detector1DrawingContrller.SetDrawingObject(_detector1ImageContainer);
-            (_detector1DrawingContrller as NovelImageController).BackgroundColor = Colors.Transparent;
-            (_detector1DrawingContrller as NovelImageController).BrushBackground = false;
-            (_detector1DrawingContrller as NovelImageController).DrawFrame = false;
+            _detector1DrawingController.SetDrawingObject(_detector1ImageContainer);
+            (_detector1DrawingController as NovelImageController).BackgroundColor = Colors.Transparent;
+            (_detector1DrawingController as NovelImageController).BrushBackground = false;
+            (_detector1DrawingController as NovelImageController).DrawFrame = false;
             _detector1DrawingWnd.BackgroundColor = Colors.Transparent;
             _detector1DrawingWnd.InvalidateDrawingWnd();
 
-            _detector2DrawingContrller = NovelGeneralFactory.Instance().CreateObject("NovelImageController") as NovelImageInterface.INovelGeneralDrawingController;
+            _detector2DrawingController = NovelGeneralFactory.Instance().CreateObject("NovelImageController") as NovelImageInterface.INovelGeneralDrawingController;
             _detector2DrawingWnd = NovelGeneralFactory.Instance().CreateObject("NovelImageWindow") as NovelImageInterface.INovelGeneralDrawingWnd;
             UserControl detectorWnd2 = _detector2DrawingWnd as UserControl;
             ImageGrid.Children.Add(detectorWnd2);
             detectorWnd2.Background = new SolidColorBrush(Colors.Transparent);
             detectorWnd2.BorderThickness = new Thickness(0);
             detectorWnd2.BorderBrush = new SolidColorBrush(Colors.Transparent);
-            _detector2DrawingWnd.SetDrawingController(_detector2DrawingContrller, true);
+            _detector2DrawingWnd.SetDrawingController(_detector2DrawingController, true);
             _detector2ImageContainer = new NovelBitmapImageContainer();
             string mainFilePath2 = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTdetector2.png");
             _detector2ImageContainer.OpenBitmapFile(mainFilePath2);
-            _detector2DrawingContrller.SetDrawingObject(_detector2ImageContainer);
-            (_detector2DrawingContrller as NovelImageController).BackgroundColor = Colors.Transparent;
-            (_detector2DrawingContrller as NovelImageController).BrushBackground = false;
-            (_detector2DrawingContrller as NovelImageController).DrawFrame = false;
+            _detector2DrawingController.SetDrawingObject(_detector2ImageContainer);
+            (_detector2DrawingController as NovelImageController).BackgroundColor = Colors.Transparent;
+            (_detector2DrawingController as NovelImageController).BrushBackground = false;
+            (_detector2DrawingController as NovelImageController).DrawFrame = false;
             _detector2DrawingWnd.BackgroundColor = Colors.Transparent;
             _detector2DrawingWnd.InvalidateDrawingWnd();
         }
@@ -115,7 +115,7 @@ namespace NovelSPECTViewControl
         {
             detectorImageController.FitView();
 
-            var mainFactor = (_mainframeDrawingContrller as NovelImageController).GetCurrentImage().GetFactor();
+            var mainFactor = (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetFactor();
             var factor = mainFactor / 1.2;
             detectorImageController.SetFactor(factor);
         }
@@ -171,17 +171,17 @@ namespace NovelSPECTViewControl
         /// </summary>
         private void SetDetectorCenterPos(NovelImageController detectorImageController, Point ptOP)
         {
-            var mainFactor = (_mainframeDrawingContrller as NovelImageController).GetCurrentImage().GetFactor();
+            var mainFactor = (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetFactor();
             var factorX = detectorImageController.GetCurrentImage().GetFactor();
             int imageWidth = 0;
             int imageHeight = 0;
-            (_mainframeDrawingContrller as NovelImageController).GetCurrentImage().GetImageSize(ref imageWidth, ref imageHeight);
+            (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetImageSize(ref imageWidth, ref imageHeight);
             int imageWidth2 = 0;
             int imageHeight2 = 0;
             detectorImageController.GetCurrentImage().GetImageSize(ref imageWidth2, ref imageHeight2);
 
             Point pt = ptOP;
-            (_mainframeDrawingContrller as NovelImageController).GetCurrentImage().OPtoVP(ref pt);
+            (_mainframeDrawingController as NovelImageController).GetCurrentImage().OPtoVP(ref pt);
             detectorImageController.SetFactor(factorX);
             // The detector picture's top-left offset is set so that its centre lands on the view
             // point. Half the detector image size, scaled by its factor, is taken away.
@@ -231,9 +231,9 @@ namespace NovelSPECTViewControl
             // Reset must run before SetDetectorCenterPos, because SetDetectorCenterPos reads the
             // detector's current factor. Reset puts that factor back to the gantry factor / 1.2,
             // so the previous rotation or offset does not build up.
-            this.Reset(_detector1DrawingContrller as NovelImageController);
-            this.SetDetectorCenterPos(_detector1DrawingContrller as NovelImageController, pt);
-            (_detector1DrawingContrller as NovelImageController).Rotate(-R1 + 90.0 + A1 + 90.0);
+            this.Reset(_detector1DrawingController as NovelImageController);
+            this.SetDetectorCenterPos(_detector1DrawingController as NovelImageController, pt);
+            (_detector1DrawingController as NovelImageController).Rotate(-R1 + 90.0 + A1 + 90.0);
 
             double x2 = Y2 / _PixelSize + _Y0pic;
             double y2 = X2 / _PixelSize;
@@ -257,9 +257,9 @@ namespace NovelSPECTViewControl
             pt2.X = pt2.X - y2 * Math.Cos(R2 * Math.PI / 180.0);
             pt2.Y = pt2.Y - y2 * Math.Sin(R2 * Math.PI / 180.0);
 
-            this.Reset(_detector2DrawingContrller as NovelImageController);
-            this.SetDetectorCenterPos(_detector2DrawingContrller as NovelImageController, pt2);
-            (_detector2DrawingContrller as NovelImageController).Rotate(-R2 + 90.0 + A2 + 90.0);
+            this.Reset(_detector2DrawingController as NovelImageController);
+            this.SetDetectorCenterPos(_detector2DrawingController as NovelImageController, pt2);
+            (_detector2DrawingController as NovelImageController).Rotate(-R2 + 90.0 + A2 + 90.0);
         }
 
         /// <summary>
