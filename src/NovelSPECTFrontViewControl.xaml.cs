@@ -46,8 +46,8 @@ namespace NovelSPECTViewControl
             _mainframeImageContainer = new NovelBitmapImageContainer();
             // The skin pictures are found relative to the current working directory, not the
             // executable's folder. Changing the working directory changes which files load.
-            string mainFrameFilePsth = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTMainframe.png");
-            _mainframeImageContainer.OpenBitmapFile(mainFrameFilePsth);
+            string mainFrameFilePath = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTMainframe.png");
+            _mainframeImageContainer.OpenBitmapFile(mainFrameFilePath);
             _mainframeDrawingController.SetDrawingObject(_mainframeImageContainer);
             (_mainframeDrawingController as NovelImageController).BackgroundColor = Colors.Transparent;
             (_mainframeDrawingController as NovelImageController).BrushBackground = false;
@@ -65,8 +65,8 @@ namespace NovelSPECTViewControl
             detectorWnd.BorderBrush = new SolidColorBrush(Colors.Transparent);
             _detector1DrawingWnd.SetDrawingController(_detector1DrawingController, true);
             _detector1ImageContainer = new NovelBitmapImageContainer();
-            string mainFilePath = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTdetector1.png");
-            _detector1ImageContainer.OpenBitmapFile(mainFilePath);
+            string detector1FilePath = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTdetector1.png");
+            _detector1ImageContainer.OpenBitmapFile(detector1FilePath);
             _detector1DrawingController.SetDrawingObject(_detector1ImageContainer);
             (_detector1DrawingController as NovelImageController).BackgroundColor = Colors.Transparent;
             (_detector1DrawingController as NovelImageController).BrushBackground = false;
@@ -83,8 +83,8 @@ namespace NovelSPECTViewControl
             detectorWnd2.BorderBrush = new SolidColorBrush(Colors.Transparent);
             _detector2DrawingWnd.SetDrawingController(_detector2DrawingController, true);
             _detector2ImageContainer = new NovelBitmapImageContainer();
-            string mainFilePath2 = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTdetector2.png");
-            _detector2ImageContainer.OpenBitmapFile(mainFilePath2);
+            string detector2FilePath = Path.Combine(Directory.GetCurrentDirectory(), "..\\Skin\\SPECTdetector2.png");
+            _detector2ImageContainer.OpenBitmapFile(detector2FilePath);
             _detector2DrawingController.SetDrawingObject(_detector2ImageContainer);
             (_detector2DrawingController as NovelImageController).BackgroundColor = Colors.Transparent;
             (_detector2DrawingController as NovelImageController).BrushBackground = false;
@@ -172,7 +172,7 @@ namespace NovelSPECTViewControl
         private void SetDetectorCenterPos(NovelImageController detectorImageController, Point ptOP)
         {
             var mainFactor = (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetFactor();
-            var factorX = detectorImageController.GetCurrentImage().GetFactor();
+            var detectorFactor = detectorImageController.GetCurrentImage().GetFactor();
             int imageWidth = 0;
             int imageHeight = 0;
             (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetImageSize(ref imageWidth, ref imageHeight);
@@ -182,10 +182,10 @@ namespace NovelSPECTViewControl
 
             Point pt = ptOP;
             (_mainframeDrawingController as NovelImageController).GetCurrentImage().OPtoVP(ref pt);
-            detectorImageController.SetFactor(factorX);
+            detectorImageController.SetFactor(detectorFactor);
             // The detector picture's top-left offset is set so that its centre lands on the view
             // point. Half the detector image size, scaled by its factor, is taken away.
-            detectorImageController.SetOffset(pt.X - imageWidth2 / 2.0 * factorX, pt.Y - imageHeight2 / 2.0 * factorX);
+            detectorImageController.SetOffset(pt.X - imageWidth2 / 2.0 * detectorFactor, pt.Y - imageHeight2 / 2.0 * detectorFactor);
         }
 
         /// <summary>
