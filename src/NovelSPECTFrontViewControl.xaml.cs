@@ -171,21 +171,17 @@ namespace NovelSPECTViewControl
         /// </summary>
         private void SetDetectorCenterPos(NovelImageController detectorImageController, Point ptOP)
         {
-            var mainFactor = (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetFactor();
             var detectorFactor = detectorImageController.GetCurrentImage().GetFactor();
             int imageWidth = 0;
             int imageHeight = 0;
-            (_mainframeDrawingController as NovelImageController).GetCurrentImage().GetImageSize(ref imageWidth, ref imageHeight);
-            int imageWidth2 = 0;
-            int imageHeight2 = 0;
-            detectorImageController.GetCurrentImage().GetImageSize(ref imageWidth2, ref imageHeight2);
+            detectorImageController.GetCurrentImage().GetImageSize(ref imageWidth, ref imageHeight);
 
             Point pt = ptOP;
             (_mainframeDrawingController as NovelImageController).GetCurrentImage().OPtoVP(ref pt);
             detectorImageController.SetFactor(detectorFactor);
             // The detector picture's top-left offset is set so that its centre lands on the view
             // point. Half the detector image size, scaled by its factor, is taken away.
-            detectorImageController.SetOffset(pt.X - imageWidth2 / 2.0 * detectorFactor, pt.Y - imageHeight2 / 2.0 * detectorFactor);
+            detectorImageController.SetOffset(pt.X - imageWidth / 2.0 * detectorFactor, pt.Y - imageHeight / 2.0 * detectorFactor);
         }
 
         /// <summary>
